@@ -77,7 +77,7 @@ namespace Amazon.ECR
             _registry.Repositories.FirstOrDefault(e => e.RepositoryName == name)
             ?? throw Error("RepositoryNotFoundException", $"The repository '{name}' does not exist in the registry '{_registry.RegistryId}'");
 
-        // A page holds at most min(maxResults, 100) items and at most the file's pageSize; the token
+        // A page holds at most maxResults items (100 when unset) and at most the file's pageSize; the token
         // is the index where the next page starts, null after the last page.
         private List<T> Page<T>(List<T> items, int? maxResults, string token, out string next)
         {
