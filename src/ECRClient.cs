@@ -26,11 +26,13 @@ namespace AWSECR
         }
 
         /// <summary>
-        /// Only the key pair and the region are read from the configuration.
+        /// The key pair, the session token when one is set, and the region are read from the configuration.
         /// </summary>
         public ECRClient(IECRConfiguration configuration)
         {
-            var credential = new BasicAWSCredentials(configuration.AwsAccessKey, configuration.AwsSecretAccessKey);
+            AWSCredentials credential = string.IsNullOrEmpty(configuration.AwsSessionToken)
+                ? new BasicAWSCredentials(configuration.AwsAccessKey, configuration.AwsSecretAccessKey)
+                : new SessionAWSCredentials(configuration.AwsAccessKey, configuration.AwsSecretAccessKey, configuration.AwsSessionToken);
             _client = new AmazonECRClient(credential, RegionEndpoint.GetBySystemName(configuration.Region));
         }
 
