@@ -154,7 +154,7 @@ namespace AWSECR
         {
             try
             {
-                AuthorizationData image = null;
+                AuthorizationData authorizationData = null;
 
                 var request = new GetAuthorizationTokenRequest();
                 request.RegistryIds = registryIds;
@@ -162,10 +162,10 @@ namespace AWSECR
 
                 if (response.HttpStatusCode == HttpStatusCode.OK && response.AuthorizationData.Count > 0)
                 {
-                    image = response.AuthorizationData[0];
+                    authorizationData = response.AuthorizationData[0];
                 }
 
-                return image;
+                return authorizationData;
             }
             catch (Exception ex)
             {
